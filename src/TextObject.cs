@@ -237,9 +237,9 @@ namespace CylonScreensaverXNA
             if (iDirection == 3 && DrawPosition.Y < -fSize) return true;
 
             // compute symbol color
-            float e = MathHelper.Lerp((float)(this.mainColor.R / 255) / (float)iMultSizeY, (float)this.mainColor.R / 255 , fScale / fActualScale);
+            float e = MathHelper.Lerp(((float)this.mainColor.R / 255) / (float)iMultSizeY, (float)this.mainColor.R / 255 , fScale / fActualScale);
             color = new Color(e, e, e, 1f);
-            e = MathHelper.Lerp((float)(this.mainColorBlur.R / 255) / (float)iMultSizeY, (float)this.mainColorBlur.R / 255 , fScale / fActualScale);
+            e = MathHelper.Lerp(((float)this.mainColorBlur.R / 255) / (float)iMultSizeY, (float)this.mainColorBlur.R / 255 , fScale / fActualScale);
             colorBlur = new Color(e, e, e, 1f);
             return false;
         }

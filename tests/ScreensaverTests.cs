@@ -89,6 +89,9 @@ public class ScreensaverTests
                 glyph.MoveDir.Y > 0 && glyph.DrawPosition.Y > game.iHeight ||
                 glyph.MoveDir.X < 0 && glyph.DrawPosition.X < -96 / glyph.Y_Depth ||
                 glyph.MoveDir.Y < 0 && glyph.DrawPosition.Y < -96 / glyph.Y_Depth);
+            // Drawn smaller than its own scale, a glyph's colour lies between half its main colour and all of it.
+            Assert.All(game.textObjects.Where(glyph => glyph.color.A > 0), glyph => Assert.True(
+                glyph.color.R >= Math.Min(254, glyph.mainColor.R * (1 + glyph.fScale / glyph.Y_Depth) / 2 - 1)));
         }
     }
 
