@@ -86,24 +86,24 @@ namespace CylonScreensaverXNA
                 x = -fSize;
                 // Rows span three screen heights (height plus height*iMultSizeY) so the later pull
                 // toward the middle still spreads glyphs vertically.
-                y = (float)Math.Round((double)random.Next(game.iHeight + game1.iHeight*iMultSizeY));
+                y = random.Next(game.iHeight + game1.iHeight*iMultSizeY);
                 MoveDir = new Vector2(1f, 0f);
             }
 
             if (iDirection == 1) {
-                x = (float)Math.Round((double)random.Next(game.iWidth));
+                x = random.Next(game.iWidth);
                 y = (-fSize) - game1.iHeight*iMultSizeY;
                 MoveDir = new Vector2(0f, 1f);
             }
 
             if (iDirection == 2) {
                 x = game.iWidth;
-                y = (float)Math.Round((double)random.Next(game.iHeight + game1.iHeight*iMultSizeY));
+                y = random.Next(game.iHeight + game1.iHeight*iMultSizeY);
                 MoveDir = new Vector2(-1f, 0f);
             }
 
             if (iDirection == 3) {
-                x = (float)Math.Round((double)random.Next(game.iWidth));
+                x = random.Next(game.iWidth);
                 y = game.iHeight + game1.iHeight * iMultSizeY;
                 MoveDir = new Vector2(0f, -1f);
             }
@@ -150,24 +150,24 @@ namespace CylonScreensaverXNA
             float y1 = 0;
             if (iDirection == 0) {
                 x1 = -fSize;
-                y1 = (float)Math.Round((double)random.Next(game.iHeight + game1.iHeight * iMultSizeY));
+                y1 = random.Next(game.iHeight + game1.iHeight * iMultSizeY);
                 MoveDir = new Vector2(1f, 0f);
             }
 
             if (iDirection == 1) {
-                x1 = (float)Math.Round((double)random.Next(game.iWidth));
+                x1 = random.Next(game.iWidth);
                 y1 = (-fSize) - game1.iHeight * iMultSizeY;
                 MoveDir = new Vector2(0f, 1f);
             }
 
             if (iDirection == 2) {
                 x1 = game.iWidth;
-                y1 = (float)Math.Round((double)random.Next(game.iHeight + game1.iHeight * iMultSizeY));
+                y1 = random.Next(game.iHeight + game1.iHeight * iMultSizeY);
                 MoveDir = new Vector2(-1f, 0f);
             }
 
             if (iDirection == 3) {
-                x1 = (float)Math.Round((double)random.Next(game.iWidth));
+                x1 = random.Next(game.iWidth);
                 y1 = game.iHeight + game1.iHeight * iMultSizeY;
                 MoveDir = new Vector2(0f, -1f);
             }

@@ -42,24 +42,24 @@ namespace CylonScreensaverXNA
             Vector2 MoveDir = new Vector2(0, 0);
             if (iDirection == 0) {
                 x = -fSize;
-                y = (float)Math.Round((double)random.Next(game.iHeight + game1.iHeight*iMultSizeY));
+                y = random.Next(game.iHeight + game1.iHeight*iMultSizeY);
                 MoveDir = new Vector2(1f, 0f);
             }
 
             if (iDirection == 1) {
-                x = (float)Math.Round((double)random.Next(game.iWidth));
+                x = random.Next(game.iWidth);
                 y = (-fSize) - game1.iHeight*iMultSizeY;
                 MoveDir = new Vector2(0f, 1f);
             }
 
             if (iDirection == 2) {
                 x = game.iWidth;
-                y = (float)Math.Round((double)random.Next(game.iHeight + game1.iHeight*iMultSizeY));
+                y = random.Next(game.iHeight + game1.iHeight*iMultSizeY);
                 MoveDir = new Vector2(-1f, 0f);
             }
 
             if (iDirection == 3) {
-                x = (float)Math.Round((double)random.Next(game.iWidth));
+                x = random.Next(game.iWidth);
                 y = game.iHeight + game1.iHeight * iMultSizeY;
                 MoveDir = new Vector2(0f, -1f);
             }
