@@ -118,12 +118,11 @@ namespace CylonScreensaverXNA
             Position = new Vector3(x, y, fScale);
 
             // setup color
-            float c = (float)fScale / maxSize;
             // Larger glyphs are brighter: scale 0.5 gives about 0.37, scale 1.0 about 0.53.
-            c = (float)MathHelper.Lerp(0.2f, 0.7f, fScale/ maxSize);
+            float c = MathHelper.Lerp(0.2f, 0.7f, fScale/ maxSize);
             mainColor = new Color(c, c, c, 1f);
 
-            float cb = (float)MathHelper.Lerp(0.4f, 1.0f, fScale/ maxSize);
+            float cb = MathHelper.Lerp(0.4f, 1.0f, fScale/ maxSize);
             mainColorBlur = new Color(cb, cb, cb, 1f);
             fActualScale = fScale;
 
@@ -179,12 +178,11 @@ namespace CylonScreensaverXNA
             Position = new Vector3(x1, y1, fScale);
 
             // setup color
-            float c = (float)fScale / maxSize;
             // Word glyphs are brighter than random ones: 0.7..1.0 instead of 0.2..0.7.
-            c = (float)MathHelper.Lerp(0.7f, 1f, fScale / maxSize);
+            float c = MathHelper.Lerp(0.7f, 1f, fScale / maxSize);
             mainColor = new Color(c, c, c, 1f);
 
-            float cb = (float)MathHelper.Lerp(0.7f, 1.0f, fScale / maxSize);
+            float cb = MathHelper.Lerp(0.7f, 1.0f, fScale / maxSize);
             mainColorBlur = new Color(cb, cb, cb, 1f);
             fActualScale = fScale;
         }
@@ -237,9 +235,9 @@ namespace CylonScreensaverXNA
             if (iDirection == 3 && DrawPosition.Y < -fSize) return true;
 
             // compute symbol color
-            float e = MathHelper.Lerp(((float)this.mainColor.R / 255) / (float)iMultSizeY, (float)this.mainColor.R / 255 , fScale / fActualScale);
+            float e = MathHelper.Lerp(((float)this.mainColor.R / 255) / iMultSizeY, (float)this.mainColor.R / 255 , fScale / fActualScale);
             color = new Color(e, e, e, 1f);
-            e = MathHelper.Lerp(((float)this.mainColorBlur.R / 255) / (float)iMultSizeY, (float)this.mainColorBlur.R / 255 , fScale / fActualScale);
+            e = MathHelper.Lerp(((float)this.mainColorBlur.R / 255) / iMultSizeY, (float)this.mainColorBlur.R / 255 , fScale / fActualScale);
             colorBlur = new Color(e, e, e, 1f);
             return false;
         }
